@@ -1,0 +1,39 @@
+using System;
+using System.Collections.Generic;
+
+using buddy_sharp;
+
+namespace CLab.BDD
+{
+
+    /// <summary>
+    /// Smaller diagrams by Bdd.NodeCount come first. A Bdd for which Equals(null) holds sorts
+    /// before any other.
+    /// </summary>
+    public class BDDComparer : IComparer<Bdd>
+    {
+        public BDDComparer()
+        {
+        }
+
+        int IComparer<Bdd>.Compare(Bdd x, Bdd y)
+        {
+            Bdd b1 = x;
+            Bdd b2 = y;
+
+            if (b1.Equals(null) & b2.Equals(null))
+                return 0;
+            else if (b1.Equals(null) & !b2.Equals(null))
+                return -1;
+            else if (!b1.Equals(null) & b2.Equals(null))
+                return 1;
+            else
+            {
+                if (Bdd.NodeCount(b1) < Bdd.NodeCount(b2))
+                    return -1;
+                else
+                    return 1;
+            }
+        }
+    }
+}
