@@ -16,8 +16,8 @@ namespace CasperTest {
             csp.Expressions = new Casper.Data.CSPExpressions();
             // Rules are var0 != var1 and var0 > var2; with {0,1} domains the second forces var0 =
             // 1 and var2 = 0, so var1 can then only be 0.
-            Casper.Data.CSPExpr expr1 = new Casper.Data.CSPExprBin(new Casper.Data.CSPExprVarInt(0), new Casper.Data.CSPExprVarInt(1), Casper.StaticData.Operators.NotEqual);
-            Casper.Data.CSPExpr expr2 = new Casper.Data.CSPExprBin(new Casper.Data.CSPExprVarInt(0), new Casper.Data.CSPExprVarInt(2), Casper.StaticData.Operators.GreaterThan);
+            Casper.Data.CSPExpr expr1 = new Casper.Data.CSPExprBin(new Casper.Data.CSPExprVarInt(0), new Casper.Data.CSPExprVarInt(1), Casper.StaticData.Operators.ne);
+            Casper.Data.CSPExpr expr2 = new Casper.Data.CSPExprBin(new Casper.Data.CSPExprVarInt(0), new Casper.Data.CSPExprVarInt(2), Casper.StaticData.Operators.gt);
 
             // Each set lists the variable IDs its rule reads and must match the variables inside
             // the matching expression.
@@ -33,7 +33,7 @@ namespace CasperTest {
             graph.UpdateAdjacencyList(expr2vars);
 
             csp.CGraph = graph;
-            csp.SetVariableOrdering(Casper.CspVariableOrdering.ConstraintGraph);
+            csp.SetVariableOrdering(Casper.CspVariableOrdering.vo_minwidth);
 
             csp.Expressions.AddWrappedExpr(new Casper.Data.CSPExprWrapper(expr1, expr1vars));
             csp.Expressions.AddWrappedExpr(new Casper.Data.CSPExprWrapper(expr2, expr2vars));

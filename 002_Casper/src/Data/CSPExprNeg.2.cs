@@ -2,20 +2,8 @@ using Casper.Algorithm;
 
 namespace Casper.Data
 {
-    public class CSPExprNeg : CSPExpr
+    public partial class CSPExprNeg
     {
-         CSPExpr left;
-
-        public CSPExprNeg(CSPExpr left)
-        {
-            this.left = left;
-        }
-
-        public CSPExpr Left
-        {
-            get { return left; }
-        }
-
         #region implmethods
         /// <summary>
         /// Double dispatch picks the Consistent overload for CSPExprNeg.

@@ -2,7 +2,7 @@ using Casper.Algorithm;
 
 namespace Casper.Data
 {
-    public class CSPExprNeg : CSPExpr
+    public partial class CSPExprNeg : CSPExpr
     {
         private CSPExpr left;
 
@@ -14,14 +14,6 @@ namespace Casper.Data
         public CSPExpr Left
         {
             get { return left; }
-        }
-
-        /// <summary>
-        /// Arithmetic negation of the child value.
-        /// </summary>
-        internal override int ConsistentCheckExpression(Consistent consistentImpl)
-        {
-            return consistentImpl.ConsistentCheckExpression(this);
         }
     }
 }

@@ -2,7 +2,7 @@ using Casper.Algorithm;
 
 namespace Casper.Data
 {
-    public class CSPExprVarInt : CSPExprVar
+    public partial class CSPExprVarInt : CSPExprVar
     {
         public CSPExprVarInt(int varID)
             : base(varID)
@@ -18,11 +18,5 @@ namespace Casper.Data
             return consistentImpl.ConsistentCheckExpression(this);
         }
         #endregion implmethods
-
-        public override string ToString()
-        {
-            // Prefixes the base text so integer variables can be told apart in output.
-            return "ExprVarInt: " + base.ToString();
-        }
     }
 }

@@ -150,19 +150,11 @@ namespace Casper.Data
     }
 
 
-    public class CSPExprVarInt : CSPExprVar
+    public partial class CSPExprVarInt
     {
-        public CSPExprVarInt(int VarID)
-            : base(VarID)
-        { }
-
-        internal override int ConsistentCheckExpression(Consistent consistentImpl)
-        {
-            return consistentImpl.ConsistentCheckExpression(this);
-        }
-
         public override string ToString()
         {
+            // Prefixes the base text so integer variables can be told apart in output.
             return "ExprVarInt - Identifier: " + base.ToString();
         }
     }

@@ -10,11 +10,8 @@ namespace Casper.Data
      * for compilation.
      */
 
-    public class CasperVarDom
+    public partial class CasperVarDom
     {
-        private int varID;
-        private List<int> domainValues;
-
         //This is a Iesi set of Integers
         private Iesi.Collections.Set validValues;
 
@@ -40,18 +37,6 @@ namespace Casper.Data
             validValues = new HybridSet();
         }
 
-        public int VarID
-        {
-            get { return varID; }
-            set { varID = value; }
-
-        }//End property ID
-
-        public List<int> DomainValues
-        {
-            get { return domainValues; }
-            set { domainValues = value; }
-        }//End property DomainValues
          /**
          * This is a Iesi set which is used internally (temporarily) by the lookahead methods. 
          * here initially there are no valid values. As the algorithm proceeds

@@ -6,20 +6,13 @@ namespace Casper.Data
     /// Holds the information for a CSP var domain
     /// </summary>
     /// 
-    public class CasperVarDom
+    public partial class CasperVarDom
     {
         private int varID;
         /// <summary>
         /// Kept as a list, so duplicates are allowed here; they are merged when turned into a set.
         /// </summary>
         private List<int> domainValues;
-
-        public CasperVarDom(int varID, List<int> domainValues)
-        {
-            this.varID = varID;
-            this.domainValues = domainValues;
-        }
-
 
         /// <summary>
         /// Ids of the related CSP variable
