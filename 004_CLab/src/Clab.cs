@@ -5,6 +5,7 @@ using CLab.Data;
 using CLab.BDD;
 using CLab.CSP;
 using CLab.Exceptions;
+using CLab.Common;
 
 namespace CLab
 {
@@ -185,7 +186,7 @@ public class Clab
 		if (varOrdering == CspVariableOrdering.vo_static)
 			this.cspVariableOrdering = Casper.CspVariableOrdering.vo_static;
 		else
-			this.cspVariableOrdering = Casper.CspVariableOrdering.vo_dynamic;
+			this.cspVariableOrdering = Casper.CspVariableOrdering.vo_minwidth;
 		
 		// In CSP mode a later change also reaches the running solver. Before initialization it is
 		// only remembered.

@@ -18,7 +18,7 @@ namespace ClabTest {
 			
 			// Relative path from the build output folder, three levels up, so it breaks if the
 			// program runs from another working directory.
-			string file = "..\\..\\..\\configuration_files\\printerExample.xml";
+			string file = "../../../configuration_files/printerExample.xml";
 			
 			CLabTextParser p = new CLabTextParser();
 			
@@ -28,23 +28,24 @@ namespace ClabTest {
 				
 				Clab myClab = new Clab(file);
 				
+				// this adds a rule from outside of the XML file, in this case "User not visitor"
+				// It comes before InitializeProblemSolver, which builds the CSP rules.
+				ExpressionBinary bin  = new ExpressionBinary(new ExpressionId("User"),ExprType.et_ne,new ExpressionId("Visitor"));
+				
+				myClab.Cp.AddRule(bin);
+				
 				// Sets CSP mode before choosing the compile method and variable ordering, which
 				// configure this solver.
-				myClab.InitializeProblemSolver(CLab.CLabModus.CSP);
+				myClab.InitializeProblemSolver(CLab.CLabModus.csp_modus);
 				
-				myClab.SetBddCompileMethod(BddCompileMethod.NestedIfThenElse);
+				myClab.SetBddCompileMethod(BddCompileMethod.cm_dynamic);
 				
-				myClab.SetCSPVariableOrdering(CspVariableOrdering.DependencyGraph);
+				myClab.SetCSPVariableOrdering(CspVariableOrdering.vo_dynamic);
 				
 				// Subscribed before GetValidDomains so status messages are printed while the
 				// domains are computed.
 				myClab.StatusEvent += new Clab.StatusEventHandler(tc.PrintStatus);
 
-				
-				// this adds a rule from outside of the XML file, in this case "User not visitor"
-				ExpressionBinary bin  = new ExpressionBinary(new ExpressionId("User"),ExprType.NEQ,new ExpressionId("Visitor"));
-				
-				myClab.Cp.AddRule(bin);
 				
 				
 				

@@ -6,6 +6,7 @@ using buddy_sharp;
 
 using CLab.Data;
 using CLab.Exceptions;
+using CLab.Common;
 
 namespace CLab.BDD
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 using Casper.Data;
 
-using Common;
+using CLab.Common;
 using CLab.Data;
 using StaticData = Casper.StaticData;
 using Iesi.Collections;
@@ -207,33 +207,33 @@ public class CSPExpressionBuilder
 	public StaticData.Operators ConvertOperator(ExprType input)
 	{
 		if (ExprType.et_and.Equals(input))
-			return StaticData.Operators.op_cand;
+			return StaticData.Operators.and;
 		else if (ExprType.et_div.Equals(input))
-			return StaticData.Operators.op_div;
+			return StaticData.Operators.div;
 		else if (ExprType.et_eq.Equals(input))
-			return StaticData.Operators.op_ceq;
+			return StaticData.Operators.eq;
 		else if (ExprType.et_gt.Equals(input))
-			return StaticData.Operators.op_cgt;
+			return StaticData.Operators.gt;
 		else if (ExprType.et_gte.Equals(input))
-			return StaticData.Operators.op_cgeq;
+			return StaticData.Operators.gte;
 		else if (ExprType.et_impl.Equals(input))
-			return StaticData.Operators.op_impl;
+			return StaticData.Operators.impl;
 		else if (ExprType.et_lt.Equals(input))
-			return StaticData.Operators.op_clt;
+			return StaticData.Operators.lt;
 		else if (ExprType.et_lte.Equals(input))
-			return StaticData.Operators.op_cleq;
+			return StaticData.Operators.lte;
 		else if (ExprType.et_minus.Equals(input))
-			return StaticData.Operators.op_cmin;
+			return StaticData.Operators.minus;
 		else if (ExprType.et_mod.Equals(input))
-			return StaticData.Operators.op_mod;
+			return StaticData.Operators.mod;
 		else if (ExprType.et_ne.Equals(input))
-			return StaticData.Operators.op_cneq;
+			return StaticData.Operators.ne;
 		else if (ExprType.et_or.Equals(input))
-			return StaticData.Operators.op_cor;
+			return StaticData.Operators.or;
 		else if (ExprType.et_plus.Equals(input))
-			return StaticData.Operators.op_cplus;
+			return StaticData.Operators.plus;
 		else
-			return StaticData.Operators.op_mult;
+			return StaticData.Operators.times;
 	}
 }
 }

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 using Casper;
 using Casper.Data;
-using Casper.Constraints;
 using Casper.Exceptions;
 
 using CLab.Exceptions;

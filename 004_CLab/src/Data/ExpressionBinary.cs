@@ -4,7 +4,6 @@ using CLab.Exceptions;
 using CLab.CSP;
 
 using Casper.Data;
-using Casper.Constraints;
 
 namespace CLab.Data
 {

@@ -2,7 +2,6 @@ using System;
 
 using CLab.Exceptions;
 using Casper.Data;
-using Casper.Constraints;
 using CLab.CSP;
 
 namespace CLab.Data
