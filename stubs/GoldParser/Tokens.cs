@@ -4,107 +4,108 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 
-namespace com.calitha.goldparser;
-
-/// <summary>
-/// What a symbol is to the tokenizer and the parser, as named in the grammar file.
-/// </summary>
-internal enum SymbolKind { Nonterminal, Terminal, Whitespace, End, Error, CommentStart, CommentEnd, CommentLine }
-
-/// <summary>
-/// A grammar symbol. Ids are the grammar file's, which TokenParser's switches rely on.
-/// </summary>
-public class Symbol
+namespace com.calitha.goldparser
 {
-    internal Symbol(int id, SymbolKind kind, string name, string literal, Regex pattern)
+    /// <summary>
+    /// What a symbol is to the tokenizer and the parser, as named in the grammar file.
+    /// </summary>
+    internal enum SymbolKind { Nonterminal, Terminal, Whitespace, End, Error, CommentStart, CommentEnd, CommentLine }
+
+    /// <summary>
+    /// A grammar symbol. Ids are the grammar file's, which TokenParser's switches rely on.
+    /// </summary>
+    public class Symbol
     {
-        Id = id; Kind = kind; Name = name; Literal = literal; Pattern = pattern;
+        internal Symbol(int id, SymbolKind kind, string name, string literal, Regex pattern)
+        {
+            Id = id; Kind = kind; Name = name; Literal = literal; Pattern = pattern;
+        }
+
+        public int Id { get; }
+        public string Name { get; }
+        internal SymbolKind Kind { get; }
+        /// <summary>Exact text the symbol matches, or null.</summary>
+        internal string Literal { get; }
+        /// <summary>Pattern anchored with \G, or null.</summary>
+        internal Regex Pattern { get; }
+
+        /// <summary>Length of the text matched at pos; 0 for none, and always for nonterminals.</summary>
+        internal int MatchAt(string text, int pos)
+        {
+            if (Literal != null)
+                return string.CompareOrdinal(text, pos, Literal, 0, Literal.Length) == 0 ? Literal.Length : 0;
+            return Pattern == null ? 0 : Pattern.Match(text, pos).Length;
+        }
+
+        public override string ToString() => Name;
     }
 
-    public int Id { get; }
-    public string Name { get; }
-    internal SymbolKind Kind { get; }
-    /// <summary>Exact text the symbol matches, or null.</summary>
-    internal string Literal { get; }
-    /// <summary>Pattern anchored with \G, or null.</summary>
-    internal Regex Pattern { get; }
-
-    /// <summary>Length of the text matched at pos; 0 for none, and always for nonterminals.</summary>
-    internal int MatchAt(string text, int pos)
+    /// <summary>
+    /// Symbols by id; ToString gives their names separated by spaces, e.g. "Number (".
+    /// </summary>
+    public class SymbolList : List<Symbol>
     {
-        if (Literal != null)
-            return string.CompareOrdinal(text, pos, Literal, 0, Literal.Length) == 0 ? Literal.Length : 0;
-        return Pattern == null ? 0 : Pattern.Match(text, pos).Length;
+        public override string ToString() => string.Join(" ", this);
     }
 
-    public override string ToString() => Name;
-}
+    /// <summary>
+    /// A grammar rule: Lhs ::= Rhs, with the grammar file's id.
+    /// </summary>
+    public class Rule
+    {
+        internal Rule(int id, Symbol lhs, Symbol[] rhs) { Id = id; Lhs = lhs; Rhs = rhs; }
 
-/// <summary>
-/// Symbols by id; ToString gives their names separated by spaces, e.g. "Number (".
-/// </summary>
-public class SymbolList : List<Symbol>
-{
-    public override string ToString() => string.Join(" ", this);
-}
+        public int Id { get; }
+        internal Symbol Lhs { get; }
+        internal Symbol[] Rhs { get; }
 
-/// <summary>
-/// A grammar rule: Lhs ::= Rhs, with the grammar file's id.
-/// </summary>
-public class Rule
-{
-    internal Rule(int id, Symbol lhs, Symbol[] rhs) { Id = id; Lhs = lhs; Rhs = rhs; }
+        public override string ToString() => Lhs + " ::= " + string.Join(" ", Rhs.AsEnumerable());
+    }
 
-    public int Id { get; }
-    internal Symbol Lhs { get; }
-    internal Symbol[] Rhs { get; }
+    /// <summary>
+    /// Where a token starts: Position counts characters from 0, LineNr and ColumnNr from 1.
+    /// </summary>
+    public class Location
+    {
+        internal Location(int position, int lineNr, int columnNr) { Position = position; LineNr = lineNr; ColumnNr = columnNr; }
 
-    public override string ToString() => Lhs + " ::= " + string.Join(" ", Rhs.AsEnumerable());
-}
+        public int Position { get; }
+        public int LineNr { get; }
+        public int ColumnNr { get; }
+    }
 
-/// <summary>
-/// Where a token starts: Position counts characters from 0, LineNr and ColumnNr from 1.
-/// </summary>
-public class Location
-{
-    internal Location(int position, int lineNr, int columnNr) { Position = position; LineNr = lineNr; ColumnNr = columnNr; }
+    /// <summary>
+    /// A node of the parse tree: a TerminalToken leaf or a NonterminalToken.
+    /// </summary>
+    public abstract class Token
+    {
+    }
 
-    public int Position { get; }
-    public int LineNr { get; }
-    public int ColumnNr { get; }
-}
+    /// <summary>
+    /// A token read from the text. At the end of input it is EOF, with the name as text.
+    /// </summary>
+    public class TerminalToken : Token
+    {
+        internal TerminalToken(Symbol symbol, string text, Location location) { Symbol = symbol; Text = text; Location = location; }
 
-/// <summary>
-/// A node of the parse tree: a TerminalToken leaf or a NonterminalToken.
-/// </summary>
-public abstract class Token
-{
-}
+        public Symbol Symbol { get; }
+        public string Text { get; }
+        public Location Location { get; }
 
-/// <summary>
-/// A token read from the text. At the end of input it is EOF, with the name as text.
-/// </summary>
-public class TerminalToken : Token
-{
-    internal TerminalToken(Symbol symbol, string text, Location location) { Symbol = symbol; Text = text; Location = location; }
+        public override string ToString() => Text;
+    }
 
-    public Symbol Symbol { get; }
-    public string Text { get; }
-    public Location Location { get; }
+    /// <summary>
+    /// A reduction: the rule applied and its children, one per symbol of the rule's right side.
+    /// ToString gives the texts of the terminals below, separated by spaces.
+    /// </summary>
+    public class NonterminalToken : Token
+    {
+        internal NonterminalToken(Rule rule, Token[] tokens) { Rule = rule; Tokens = tokens; }
 
-    public override string ToString() => Text;
-}
+        public Rule Rule { get; }
+        public Token[] Tokens { get; }
 
-/// <summary>
-/// A reduction: the rule applied and its children, one per symbol of the rule's right side.
-/// ToString gives the texts of the terminals below, separated by spaces.
-/// </summary>
-public class NonterminalToken : Token
-{
-    internal NonterminalToken(Rule rule, Token[] tokens) { Rule = rule; Tokens = tokens; }
-
-    public Rule Rule { get; }
-    public Token[] Tokens { get; }
-
-    public override string ToString() => string.Join(" ", Tokens.AsEnumerable());
+        public override string ToString() => string.Join(" ", Tokens.AsEnumerable());
+    }
 }

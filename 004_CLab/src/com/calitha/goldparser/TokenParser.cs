@@ -550,7 +550,12 @@ namespace com.calitha.goldparser
                     }
                     else
                     {
-                        CreateObjectFromNonterminal((NonterminalToken)tmp);
+                        // A rule that is a bare name or number returns it rather than writing it.
+                        Object o = CreateObjectFromNonterminal((NonterminalToken)tmp);
+                        if (o is string)
+                            xWriter.WriteElementString("id", ((string)o).Trim('"'));
+                        else if (o != null)
+                            xWriter.WriteElementString("integer", o.ToString());
                     }
                 }
                 xWriter.WriteEndElement();
@@ -639,6 +644,8 @@ namespace com.calitha.goldparser
                     }
 					break;
                 case  37 :
+                    // Under a minus the operand is only evaluated; the minus writes it again.
+                    if (holdForNegation) break;
                     foreach (Token tmp in token.Tokens)
                     {
                         if (tmp is TerminalToken)
@@ -681,6 +688,8 @@ namespace com.calitha.goldparser
                     }
 					break;
                 case  38 :
+                    // Under a minus the operand is only evaluated; the minus writes it again.
+                    if (holdForNegation) break;
                     foreach (Token tmp in token.Tokens)
                     {
                         if (tmp is TerminalToken)
