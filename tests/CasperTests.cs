@@ -18,7 +18,7 @@ namespace Tests
             return set;
         }
 
-        /// <summary>Adds a rule over variables 0 and 1, with its constraint graph edges.</summary>
+        /// <summary>Adds a rule over the given variables, with its constraint graph edges.</summary>
         private static void AddRule(Csp csp, CSPExpr expr, params int[] ids)
         {
             csp.CGraph.UpdateAdjacencyList(Vars(ids));

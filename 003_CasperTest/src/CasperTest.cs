@@ -28,7 +28,7 @@ namespace CasperTest {
 
             Casper.Data.ConstraintGraph graph = new Casper.Data.ConstraintGraph();
             // Each call adds edges between the variables of one rule, giving the graph used by the
-            // ConstraintGraph ordering.
+            // vo_minwidth ordering.
             graph.UpdateAdjacencyList(expr1vars);
             graph.UpdateAdjacencyList(expr2vars);
 
