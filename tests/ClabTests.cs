@@ -45,6 +45,15 @@ namespace Tests
             return new Clab(new MemoryStream(Encoding.UTF8.GetBytes(xml)));
         }
 
+        /// <summary>The test model with its valid domains computed once.</summary>
+        private static Clab Solved(CLabModus modus)
+        {
+            Clab clab = Load(Model);
+            clab.InitializeProblemSolver(modus);
+            clab.GetValidDomains();
+            return clab;
+        }
+
         private static string Show(ValidDomains domains)
         {
             return string.Join("; ", domains.ValidDoms.ConvertAll(d => d.VarName + ": " + string.Join(" ", d.Domains)));
@@ -90,9 +99,7 @@ namespace Tests
         [InlineData(CLabModus.csp_modus)]
         public void UserChoicesNarrowAndStay(CLabModus modus)
         {
-            Clab clab = Load(Model);
-            clab.InitializeProblemSolver(modus);
-            clab.GetValidDomains();
+            Clab clab = Solved(modus);
 
             Assert.Equal("c: red; s: 2 3; t: -2 -1; b: 0 1", Show(clab.GetValidDomainsExtraRule("c", "red")));
             Assert.Equal("c: red; s: 3; t: -2; b: 0 1", Show(clab.GetValidDomainsExtraRule("s", "3")));
@@ -103,9 +110,7 @@ namespace Tests
         [InlineData(CLabModus.csp_modus)]
         public void ExtraExpressionNarrows(CLabModus modus)
         {
-            Clab clab = Load(Model);
-            clab.InitializeProblemSolver(modus);
-            clab.GetValidDomains();
+            Clab clab = Solved(modus);
 
             ValidDomains result = clab.GetValidDomainsExtraRule(
                 new ExpressionBinary(new ExpressionId("b"), ExprType.et_eq, new ExpressionInt(1)));
@@ -192,9 +197,7 @@ namespace Tests
         [InlineData(CLabModus.csp_modus)]
         public void ChoiceOutsideTheDomainIsAClabException(CLabModus modus)
         {
-            Clab clab = Load(Model);
-            clab.InitializeProblemSolver(modus);
-            clab.GetValidDomains();
+            Clab clab = Solved(modus);
 
             Assert.Throws<ClabException>(() => clab.GetValidDomainsExtraRule("c", "purple"));
         }

@@ -324,6 +324,14 @@ namespace CLab.BDD
         }
 
         /// <summary>
+        /// Two's complement negation at the vector's own width.
+        /// </summary>
+        private List<Bdd> Negate(List<Bdd> a)
+        {
+            return AddBits(NotBits(a), Extend(Constant(0), a.Count), Bdd.True());
+        }
+
+        /// <summary>
         /// Shift-and-add product, modulo 2^width.
         /// </summary>
         private List<Bdd> Multiply(List<Bdd> a, List<Bdd> b)
@@ -350,13 +358,12 @@ namespace CLab.BDD
             int width = Width(a, b, 1);
             List<Bdd> x = Extend(a, width), y = Extend(b, width);
             Bdd signX = x[width - 1], signY = y[width - 1];
-            List<Bdd> zero = Extend(Constant(0), width);
-            List<Bdd> absX = Mux(signX, Subtract(zero, x).GetRange(0, width), x);
+            List<Bdd> absX = Mux(signX, Negate(x), x);
             // One more bit, so the partial remainder never overflows.
-            List<Bdd> absY = Mux(signY, Subtract(zero, y).GetRange(0, width), y);
+            List<Bdd> absY = Mux(signY, Negate(y), y);
             absY.Add(Bdd.False());
             List<Bdd> rest = Extend(Constant(0), width + 1);
-            List<Bdd> quotient = new List<Bdd>(zero);
+            List<Bdd> quotient = Extend(Constant(0), width);
             for (int i = width - 1; i >= 0; i--)
             {
                 rest.Insert(0, absX[i]);
@@ -368,9 +375,9 @@ namespace CLab.BDD
             if (remainder)
             {
                 List<Bdd> r = rest.GetRange(0, width);
-                return Mux(signX, Subtract(zero, r).GetRange(0, width), r);
+                return Mux(signX, Negate(r), r);
             }
-            return Mux(Bdd.Xor(signX, signY), Subtract(zero, quotient).GetRange(0, width), quotient);
+            return Mux(Bdd.Xor(signX, signY), Negate(quotient), quotient);
         }
 
         private Bdd Equal(List<Bdd> a, List<Bdd> b)
