@@ -35,6 +35,9 @@ namespace Tests
         {
             Assert.Equal(0, Bdd.Init(1000, 100));
             Assert.Equal(0, Bdd.SetVarNum(3));
+            Assert.Equal("BuDDy -  release 2.4", Bdd.VersionStr());
+            Assert.Equal("Out of memory", Bdd.ErrString(-1));
+            Assert.Equal("Unknown variable", Bdd.ErrString(-2));
             Bdd a = Bdd.IthVar(0), b = Bdd.IthVar(1);
 
             Assert.Equal(4.0, Bdd.SatCount(Bdd.NithVar(2)));

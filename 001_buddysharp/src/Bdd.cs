@@ -228,7 +228,7 @@
          private static extern int bdd_getallocnum();
 
          [DllImport("buddy.dll")]
-         private static extern string bdd_versionstr();
+         private static extern IntPtr bdd_versionstr();
 
          [DllImport("buddy.dll")]
          private static extern int bdd_versionnum();
@@ -249,7 +249,7 @@
          private static extern void bdd_default_errhandler(int e);
 
          [DllImport("buddy.dll")]
-         private static extern string bdd_errstring(int e);
+         private static extern IntPtr bdd_errstring(int e);
 
          [DllImport("buddy.dll")]
          private static extern void bdd_clear_error();
@@ -626,7 +626,7 @@
          /// bdd_versionstr - Returns a string containing the version number </summary>
          public static string VersionStr()
          {
-                 return bdd_versionstr();
+                 return Marshal.PtrToStringAnsi(bdd_versionstr());
          }
 
          /// <summary>
@@ -675,7 +675,7 @@
          /// bdd_errstring - Returns a string representation of the BuDDy error number </summary>
          public static string ErrString(int e)
          {
-                 return bdd_errstring(e);
+                 return Marshal.PtrToStringAnsi(bdd_errstring(e));
          }
 
          /// <summary>
