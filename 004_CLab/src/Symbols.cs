@@ -57,6 +57,24 @@ namespace CLab
         }
 
         /// <summary>
+        /// The lower-case enumeration variable of an == or != between two identifiers, with the
+        /// other identifier, its value, in value; or null.
+        /// </summary>
+        public string EnumerationComparison(ExpressionBinary bin, out string value)
+        {
+            value = null;
+            if ((bin.Type != ExprType.et_eq && bin.Type != ExprType.et_ne) ||
+                !(bin.Left is ExpressionId) || !(bin.Right is ExpressionId))
+                return null;
+            string l = ((ExpressionId)bin.Left).Id.ToLower();
+            string r = ((ExpressionId)bin.Right).Id.ToLower();
+            string enumVar = enumerationVariables.Contains(l) ? l : enumerationVariables.Contains(r) ? r : null;
+            if (enumVar != null)
+                value = enumVar == l ? r : l;
+            return enumVar;
+        }
+
+        /// <summary>
         /// Throws ClabSymbolException for an identifier that is neither a range or bool variable
         /// nor, in == or != against an enumeration variable, a value of that variable's type.
         /// </summary>
@@ -65,19 +83,13 @@ namespace CLab
             if (expr is ExpressionBinary)
             {
                 ExpressionBinary bin = (ExpressionBinary)expr;
-                if ((bin.Type == ExprType.et_eq || bin.Type == ExprType.et_ne) &&
-                    bin.Left is ExpressionId && bin.Right is ExpressionId)
+                string value;
+                string enumVar = EnumerationComparison(bin, out value);
+                if (enumVar != null)
                 {
-                    string l = ((ExpressionId)bin.Left).Id.ToLower();
-                    string r = ((ExpressionId)bin.Right).Id.ToLower();
-                    string enumVar = enumerationVariables.Contains(l) ? l : enumerationVariables.Contains(r) ? r : null;
-                    if (enumVar != null)
-                    {
-                        string value = enumVar == l ? r : l;
-                        if (!((List<string>)enumVariableValues[enumVar]).Contains(value))
-                            throw new ClabSymbolException("'" + value + "' is not a value of the type of '" + enumVar + "' in rule " + expr);
-                        return;
-                    }
+                    if (!((List<string>)enumVariableValues[enumVar]).Contains(value))
+                        throw new ClabSymbolException("'" + value + "' is not a value of the type of '" + enumVar + "' in rule " + expr);
+                    return;
                 }
                 CheckExpressionType(bin.Left);
                 CheckExpressionType(bin.Right);

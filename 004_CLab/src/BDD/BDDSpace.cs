@@ -110,11 +110,11 @@ namespace CLab.BDD
         private Bdd Compare(ExpressionBinary expr)
         {
             Bval left, right;
-            string enumVar = EnumerationComparison(expr);
+            string value;
+            string enumVar = symbols.EnumerationComparison(expr, out value);
             if (enumVar != null)
             {
                 // An enumeration value name stands for its index in the variable's type.
-                string value = enumVar == ((ExpressionId)expr.Left).Id ? ((ExpressionId)expr.Right).Id : ((ExpressionId)expr.Left).Id;
                 BDDVariable variable = GetVariable(enumVar);
                 object index = ((BDDTypeEnum)layout.LayoutTypes[variable.TypeIndex]).ValueToIndex[value];
                 if (index == null)
@@ -150,23 +150,6 @@ namespace CLab.BDD
                     break;
             }
             return Bdd.And(result, Bdd.And(left.DefCon, right.DefCon));
-        }
-
-        /// <summary>
-        /// The enumeration variable of an == or != between two identifiers, or null.
-        /// </summary>
-        private string EnumerationComparison(ExpressionBinary expr)
-        {
-            if ((expr.Type != ExprType.et_eq && expr.Type != ExprType.et_ne) ||
-                !(expr.Left is ExpressionId) || !(expr.Right is ExpressionId))
-                return null;
-            string left = ((ExpressionId)expr.Left).Id;
-            string right = ((ExpressionId)expr.Right).Id;
-            if (symbols.EnumerationVariables.Contains(left.ToLower()))
-                return left;
-            if (symbols.EnumerationVariables.Contains(right.ToLower()))
-                return right;
-            return null;
         }
 
         private Bval CompileInt(Expression expr)
