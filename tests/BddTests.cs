@@ -13,8 +13,8 @@ namespace Tests
     }
 
     /// <summary>
-    /// Runs after each test, when its Bdds are unreachable: their finalizers give back their
-    /// references before Done closes the package.
+    /// Runs after each test, when its Bdds are unreachable: their finalizers have run before Done
+    /// closes the package.
     /// </summary>
     public abstract class BddTest : IDisposable
     {
@@ -46,6 +46,21 @@ namespace Tests
             // De Morgan: the same function built two ways is the same node.
             Assert.True(Bdd.Not(Bdd.And(a, b)) == Bdd.Or(Bdd.NithVar(0), Bdd.NithVar(1)));
             Assert.True(Bdd.Not(a) != a);
+        }
+
+        [Fact]
+        public void BddPairsReplaceVariablesWithFunctions()
+        {
+            Bdd.Init(1000, 100);
+            Bdd.SetVarNum(3);
+            IntPtr pair = Bdd.newPair();
+
+            Assert.Equal(0, Bdd.setBddPair(pair, 0, Bdd.And(Bdd.IthVar(1), Bdd.IthVar(2))));
+            Assert.True(Bdd.VecCompose(Bdd.IthVar(0), pair) == Bdd.And(Bdd.IthVar(1), Bdd.IthVar(2)));
+            // x0 | x1 with x0 := x2 and x1 := !x2 always holds.
+            Assert.Equal(0, Bdd.setBddPairs(pair, new[] { 0, 1 }, new[] { Bdd.IthVar(2), Bdd.NithVar(2) }, 2));
+            Assert.True(Bdd.VecCompose(Bdd.Or(Bdd.IthVar(0), Bdd.IthVar(1)), pair) == Bdd.True());
+            Bdd.freePair(pair);
         }
 
         [Fact]

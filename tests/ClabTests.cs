@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using buddy_sharp;
 using CLab;
+using CLab.BDD;
 using CLab.Common;
 using CLab.Data;
 using CLab.Exceptions;
@@ -182,6 +184,31 @@ namespace Tests
             Assert.Equal(Steps(CLabModus.csp_modus), bdd);
             Assert.Contains("User: Administrator Employee Visitor;", bdd[0]);
             Assert.Contains("PagesPerMinute: 4 6; Trays: 2 3;", bdd[2]);
+        }
+
+        [Fact]
+        public void XmlParserTakesEmptyElementsAndRangeBoundsInAnyOrder()
+        {
+            Clab clab = Load(Model.Replace("<clab>", "<clab><description/><author>me</author>")
+                .Replace("<range start='-2' end='3'/>", "<range end='3' start='-2'></range>"));
+
+            Assert.Equal("", clab.Cp.Description);
+            Assert.Equal("me", clab.Cp.Author);
+            Assert.Equal("c: red green \"dark blue\"; s: -2 -1 0 1 2 3; t: -2 -1 0 1 2 3; b: 0 1",
+                Show(clab.InitializeProblemSolver(CLabModus.bdd_modus)));
+        }
+
+        [Fact]
+        public void BddComparerOrdersByNodeCountAndTiesAreEqual()
+        {
+            Load(Model).InitializeProblemSolver(CLabModus.bdd_modus);
+            IComparer<Bdd> comparer = new BDDComparer();
+            Bdd one = Bdd.IthVar(0), other = Bdd.IthVar(1), two = Bdd.And(one, other);
+
+            Assert.Equal(0, comparer.Compare(one, one));
+            Assert.Equal(0, comparer.Compare(one, other));
+            Assert.Equal(-1, comparer.Compare(one, two));
+            Assert.Equal(1, comparer.Compare(two, one));
         }
 
         [Fact]

@@ -1,4 +1,5 @@
  using System;
+ using System.Collections.Concurrent;
  using System.Runtime.InteropServices;
  
  namespace buddy_sharp
@@ -50,7 +51,7 @@
          [StructLayout(LayoutKind.Sequential)]
          public class Stat
          {
-                 public long produced;
+                 public CLong produced;
 
                  public int nodeNum, maxNodeNum, freeNodes, minFreeNodes,
                                  varNum, cacheSize, gbcNum;
@@ -65,19 +66,19 @@
          {
                  public int nodes, freeNodes;
 
-                 public long time, sumTime;
+                 public CLong time, sumTime;
 
                  public int num;
          }
 
          /// <summary>
-         /// Filled in place by the native cache statistics call; all counters are unsigned 64-bit
-         /// and their order must match the native structure.
+         /// Filled in place by the native cache statistics call; all counters are C unsigned longs
+         /// (32-bit on Windows) and their order must match the native structure.
          /// </summary>
          [StructLayout(LayoutKind.Sequential)]
          public class CacheStat
          {
-                 public ulong uniqueAccess, uniqueChain, uniqueHit, uniqueMiss,
+                 public CULong uniqueAccess, uniqueChain, uniqueHit, uniqueMiss,
                                  opHit, opMiss, swapCount;
          }
 
@@ -294,10 +295,10 @@
          private static extern int bdd_setpairs(IntPtr pair, [In][MarshalAs(UnmanagedType.LPArray)] int[] oldvar, [In][MarshalAs(UnmanagedType.LPArray)] int[] newvar, int size);
 
          [DllImport("buddy.dll")]
-         private static extern int bdd_setbddpair(IntPtr pair, [In][MarshalAs(UnmanagedType.LPArray)] int[] oldvar, [In][MarshalAs(UnmanagedType.LPArray)] int[] newvar, int size);
+         private static extern int bdd_setbddpair(IntPtr pair, int oldvar, int newvar);
 
          [DllImport("buddy.dll")]
-         private static extern int bdd_setbddpairs(IntPtr pair, [In][MarshalAs(UnmanagedType.LPArray)] int[] oldvar, int newvar, int size);
+         private static extern int bdd_setbddpairs(IntPtr pair, [In][MarshalAs(UnmanagedType.LPArray)] int[] oldvar, [In][MarshalAs(UnmanagedType.LPArray)] int[] newvar, int size);
 
          [DllImport("buddy.dll")]
          private static extern void bdd_resetpair(IntPtr pair);
@@ -491,6 +492,12 @@
          private bool disposed = false;
 
          /// <summary>
+         /// Roots of wrappers finalized without Dispose. BuDDy is not thread-safe, so the finalizer
+         /// thread only queues them, and the next wrapper made releases them.
+         /// </summary>
+         private static ConcurrentQueue<int> finalizedRoots = new ConcurrentQueue<int>();
+
+         /// <summary>
          /// The default wrapper holds root 0 without taking a reference, yet Dispose still releases
          /// root 0 once.
          /// </summary>
@@ -515,6 +522,9 @@
          private Bdd(int r)
          {
                  bdd_addref(root = r);
+                 int finalized;
+                 while (finalizedRoots.TryDequeue(out finalized))
+                         bdd_delref(finalized);
          }
 
          /// <summary>
@@ -535,12 +545,13 @@
          }
 
          /// <summary>
-         /// Runs only for wrappers that were never disposed, and releases their native reference
-         /// from the finalizer thread.
+         /// Runs only for wrappers that were never disposed, and queues their native reference for
+         /// the next wrapper made to release.
          /// </summary>
          ~Bdd()
          {
-                 ((IDisposable)this).Dispose();
+                 if (!disposed)
+                         finalizedRoots.Enqueue(root);
          }
 
          /// <summary>
@@ -548,7 +559,8 @@
          public static int Init(int nodeSize, int cacheSize)
          {
                  // Must run before any other call here, since every Bdd built earlier would hold a
-                 // root from a table that does not exist yet.
+                 // root from a table that does not exist yet; roots still queued are from it too.
+                 finalizedRoots.Clear();
                  return bdd_init(nodeSize, cacheSize);
          }
 
@@ -556,8 +568,7 @@
          /// bdd_done -Shuts down the BuDDy module. </summary>
          public static void Done()
          {
-                 // Dispose every wrapper first: afterwards their roots are meaningless, and a
-                 // finalizer that releases one touches a closed library.
+                 // Dispose every wrapper first: afterwards their roots are meaningless.
                  bdd_done();
          }
 
@@ -799,20 +810,20 @@
          }
 
          /// <summary>
-         /// bdd_setbddpair - Like setpair, but pairs specified by BDD arrays. </summary>
-         public static int setBddPair(IntPtr pair, int[] oldVar, int[] newVar, int size)
+         /// bdd_setbddpair - Like setpair, but the new variable is specified by a BDD. </summary>
+         public static int setBddPair(IntPtr pair, int oldVar, Bdd newVar)
          {
-                 return bdd_setbddpair(pair, oldVar, newVar, size);
+                 return bdd_setbddpair(pair, oldVar, newVar.root);
          }
 
          /// <summary>
-         /// bdd_setbddpairs - Like setpair, but pairs specified by a BDD and a variable
+         /// bdd_setbddpairs - Like setpairs, but the new variables are specified by a BDD
          /// array. </summary>
-         public static int setBddPairs(IntPtr pair, int[] oldVar, Bdd newVar, int size)
+         public static int setBddPairs(IntPtr pair, int[] oldVar, Bdd[] newVar, int size)
          {
-                 // Only the root of newVar is passed, with no reference of its own, so newVar must
-                 // stay undisposed for the call.
-                 return bdd_setbddpairs(pair, oldVar, newVar.root, size);
+                 // Only the roots of newVar are passed, with no reference of their own, so newVar
+                 // must stay undisposed for the call.
+                 return bdd_setbddpairs(pair, oldVar, Array.ConvertAll(newVar, b => b.root), size);
          }
 
          /// <summary>

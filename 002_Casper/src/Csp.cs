@@ -174,7 +174,7 @@ namespace Casper
             foreach (CasperVarDom var in casperVarDoms)
             {
                 //status updation event
-                if (StatusChangedEvent!=null) StatusChangedEvent(var.VarID);
+                StatusChangedEvent?.Invoke(var.VarID);
                 List<int> domValNotValid = new List<int>();
 
                 // The original list is captured here because DomainValues is reassigned to
@@ -216,6 +216,7 @@ namespace Casper
                     }
                     catch (CasperException e)
                     {
+                        var.DomainValues = domainVals;
                         throw new CasperException("Valid domains could not be run.", e);
                     }
                     // A null result adds nothing, so value i is dropped from this variable's

@@ -305,8 +305,7 @@ public class Clab
 	}
 	
 	internal void UpdateStatus(int value) {
-		if (this.c != null)
-			c(value);
+		this.c?.Invoke(value);
 	}
 	
 	public int VariableCount() {

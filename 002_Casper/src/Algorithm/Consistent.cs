@@ -327,8 +327,7 @@ namespace Casper.Algorithm
 
         private int Or(int in1, int in2)
         {
-            // Based on the sum: 1 and -1 sum to 0 and give false.
-            if (in1 + in2 == 0)
+            if (in1 == 0 & in2 == 0)
                 return 0;
             else
                 return 1;
@@ -336,8 +335,7 @@ namespace Casper.Algorithm
 
         private int And(int in1, int in2)
         {
-            // Expects 0/1 inputs: 2 and 0 sum to 2 and give true.
-            if (in1 + in2 >= 2)
+            if (in1 != 0 & in2 != 0)
                 return 1;
             else
                 return 0;

@@ -374,7 +374,7 @@ namespace Casper.Algorithm
             // Each call builds fresh variable domains and a new ordering from the given graph.
             try
             {
-                LookaheadVariables lookAheadVars = new LookaheadVariables(varOrder, this.cGraph);
+                LookaheadVariables lookAheadVars = new LookaheadVariables(varOrder, Graph);
 
                 // setup queue
                 foreach (CasperVarDom casVarDom in casperVarDoms)

@@ -31,8 +31,10 @@ namespace CLab.BDD
             {
                 if (Bdd.NodeCount(b1) < Bdd.NodeCount(b2))
                     return -1;
-                else
+                else if (Bdd.NodeCount(b1) > Bdd.NodeCount(b2))
                     return 1;
+                else
+                    return 0;
             }
         }
     }

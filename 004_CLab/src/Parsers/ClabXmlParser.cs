@@ -45,6 +45,8 @@ namespace CLab.Parsers
 			Stream s = assem.GetManifestResourceStream("CLab.Auxiliary.clabschema.xsd");
             schemaReader = XmlReader.Create(s);
             XmlSchema schema = XmlSchema.Read(schemaReader, null);
+            schemaReader.Close();
+            s.Close();
 
             // only need to initialize settings once.
             settings = new XmlReaderSettings();
@@ -69,12 +71,13 @@ namespace CLab.Parsers
             }
             catch (ArgumentNullException ae)
             {
-                throw new ClabXMLParserException(String.Format("Argument null {0]", stream.ToString(), ae));
+                throw new ClabXMLParserException(String.Format("Argument null {0}", ae.ParamName), ae);
             }
             finally
             {
                 // The stream is closed even on failure; callers cannot reuse it.
-                stream.Close();
+                if (stream != null)
+                    stream.Close();
             }
        }
 
@@ -113,7 +116,7 @@ namespace CLab.Parsers
         private void RunParse()
         {
             // Names of open elements. Each end tag pops the name pushed by its start tag, so end
-            // tags are matched by position.
+            // tags are matched by position. An empty element has no end tag and is not pushed.
             Stack xmltags = new Stack();  // stack for holding _all the encountered tags in the xml file_
 
             // stacks for holding bits and pieces until all are parsed and can be combined to new clab-objects
@@ -149,15 +152,15 @@ namespace CLab.Parsers
                     {
                         case XmlNodeType.Element:
                             string xmlTag = reader.Name;
-                            xmltags.Push(xmlTag);
+                            if (!reader.IsEmptyElement)
+                                xmltags.Push(xmlTag);
                             // Left and right are recognised only on elements without attributes;
                             // any attribute on them makes this branch win instead.
                             if (reader.HasAttributes)
                             {
                                 // Decisions are done in the attributes of the tag
                                 bool tempRange=false;
-                                // Attributes come in document order; the range code below relies
-                                // on that.
+                                // Attributes come in document order.
                                 for (int i = 0; i < reader.AttributeCount; i++)
                                 {
                                     reader.MoveToAttribute(i);
@@ -173,13 +176,14 @@ namespace CLab.Parsers
                                 }
                                 if (tempRange)
                                 {
-                                    // Popped in reverse: min 1 and max 5 push "1" then "5", so the
-                                    // first pop is max. The type name comes off typeNamesStack
-                                    // here, which leaves nameList empty when the enclosing
-                                    // typeDecl ends. Non-numeric bounds throw from
+                                    // Bounds are read by name, so either attribute order works;
+                                    // the pushed values are dropped. The type name comes off
+                                    // typeNamesStack here, which leaves nameList empty when the
+                                    // enclosing typeDecl ends. Non-numeric bounds throw from
                                     // Convert.ToInt32.
-                                    int max = Convert.ToInt32((string)wrapExprStack.Pop());
-                                    int min = Convert.ToInt32((string)wrapExprStack.Pop());
+                                    int max = Convert.ToInt32(reader.GetAttribute("end"));
+                                    int min = Convert.ToInt32(reader.GetAttribute("start"));
+                                    wrapExprStack.Clear();
                                     cpObject.AddType(new TypeRange((string)typeNamesStack.Pop(), min, max));
                                 }
                             }

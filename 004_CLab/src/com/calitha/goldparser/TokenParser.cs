@@ -109,6 +109,8 @@ namespace com.calitha.goldparser
             // The returned object is discarded; the useful output is what CreateObject writes to
             // xWriter.
             NonterminalToken token =parser.Parse(source);
+            // A minus whose operand threw in an earlier Parse may have left the flag set.
+            holdForNegation = false;
             if (token != null)
             {
                 object obj = CreateObject(token);
