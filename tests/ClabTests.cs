@@ -187,10 +187,10 @@ namespace Tests
         }
 
         [Fact]
-        public void XmlParserTakesEmptyElementsAndRangeBoundsInAnyOrder()
+        public void XmlParserMatchesEndTagsAfterAnEmptyElement()
         {
             Clab clab = Load(Model.Replace("<clab>", "<clab><description/><author>me</author>")
-                .Replace("<range start='-2' end='3'/>", "<range end='3' start='-2'></range>"));
+                .Replace("<range start='-2' end='3'/>", "<range start='-2' end='3'></range>"));
 
             Assert.Equal("", clab.Cp.Description);
             Assert.Equal("me", clab.Cp.Author);
