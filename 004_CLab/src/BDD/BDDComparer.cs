@@ -29,12 +29,7 @@ namespace CLab.BDD
                 return 1;
             else
             {
-                if (Bdd.NodeCount(b1) < Bdd.NodeCount(b2))
-                    return -1;
-                else if (Bdd.NodeCount(b1) > Bdd.NodeCount(b2))
-                    return 1;
-                else
-                    return 0;
+                return Bdd.NodeCount(b1).CompareTo(Bdd.NodeCount(b2));
             }
         }
     }

@@ -123,7 +123,6 @@ namespace CLab.Parsers
             Stack typeNamesStack = new Stack();
             // Type names from varDecl attributes, popped when the varDecl ends.
             Stack varDeclsStack = new Stack();
-            Stack wrapExprStack = new Stack();
             // Completed expressions for a left side, or for a whole rule that has no right side.
             Stack exprStack = new Stack();
             Stack operationsStack = new Stack();
@@ -169,21 +168,16 @@ namespace CLab.Parsers
                                     else if (xmlTag.Equals("varDecl"))
                                         varDeclsStack.Push(reader.Value);
                                     else if (xmlTag.Equals("range"))
-                                    {
                                         tempRange = true;
-                                        wrapExprStack.Push(reader.Value);
-                                    }
                                 }
                                 if (tempRange)
                                 {
-                                    // Bounds are read by name, so either attribute order works;
-                                    // the pushed values are dropped. The type name comes off
-                                    // typeNamesStack here, which leaves nameList empty when the
-                                    // enclosing typeDecl ends. Non-numeric bounds throw from
-                                    // Convert.ToInt32.
+                                    // Bounds are read by name, so either attribute order works.
+                                    // The type name comes off typeNamesStack here, which leaves
+                                    // nameList empty when the enclosing typeDecl ends. Non-numeric
+                                    // bounds throw from Convert.ToInt32.
                                     int max = Convert.ToInt32(reader.GetAttribute("end"));
                                     int min = Convert.ToInt32(reader.GetAttribute("start"));
-                                    wrapExprStack.Clear();
                                     cpObject.AddType(new TypeRange((string)typeNamesStack.Pop(), min, max));
                                 }
                             }
