@@ -228,18 +228,18 @@ namespace Casper
                             // An entry for this variable keeps value i. Entries for other
                             // variables record their selected values as known-feasible, so later
                             // passes skip those values.
-                            LookAheadVarDom lauhvardm = lookAheadVarDoms[j];
+                            LookAheadVarDom lookAheadVarDom = lookAheadVarDoms[j];
                             //do not count the variable itself
-                            if (lauhvardm.VarID == var.VarID) domValNotValid.Add(i);
+                            if (lookAheadVarDom.VarID == var.VarID) domValNotValid.Add(i);
                             else
                             {
                                 // Precondition: every VarID the lookahead returns must have been
                                 // registered. Otherwise the unboxing cast fails on the missing
                                 // entry.
-                                int varDomIndex = (int)varIDToVarListIndex[lauhvardm.VarID];
-                                CasperVarDom varDommain = casperVarDoms[varDomIndex];
+                                int varDomIndex = (int)varIDToVarListIndex[lookAheadVarDom.VarID];
+                                CasperVarDom varDom = casperVarDoms[varDomIndex];
                                 //step 6
-                                varDommain.ValidValues.Add(lauhvardm.SelectedValue);
+                                varDom.ValidValues.Add(lookAheadVarDom.SelectedValue);
                             }
                         }
                     }

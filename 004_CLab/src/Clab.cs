@@ -21,8 +21,8 @@ public class Clab
 	{
 		// Delegate.Combine returns a new delegate, so the lock keeps two concurrent subscribers
 		// from overwriting each other's result.
-		add { lock (this) { this.c = (StatusEventHandler)Delegate.Combine(this.c, value); } }
-		remove { lock (this) { this.c = (StatusEventHandler)Delegate.Remove(this.c, value); } }
+		add { lock (this) { this.statusEventHandler = (StatusEventHandler)Delegate.Combine(this.statusEventHandler, value); } }
+		remove { lock (this) { this.statusEventHandler = (StatusEventHandler)Delegate.Remove(this.statusEventHandler, value); } }
 	}
 
 	private CLabModus modus;
@@ -42,7 +42,7 @@ public class Clab
 	/// Backing field for StatusEvent. UpdateStatus invokes it only when at least one handler is
 	/// attached.
 	/// </summary>
-	private StatusEventHandler c;
+	private StatusEventHandler statusEventHandler;
 	
 	// Status count.
 	private int statusUpdateCount = 0;
@@ -305,7 +305,7 @@ public class Clab
 	}
 	
 	internal void UpdateStatus(int value) {
-		this.c?.Invoke(value);
+		this.statusEventHandler?.Invoke(value);
 	}
 	
 	public int VariableCount() {

@@ -369,12 +369,12 @@ namespace Casper.Algorithm
         /// lookahead variables.
         /// </summary>
         /// <returns></returns>
-        public LookaheadVariables MakeLookAheadVarDoms(List<CasperVarDom> casperVarDoms, CspVariableOrdering varOrder, ConstraintGraph Graph)
+        public LookaheadVariables MakeLookAheadVarDoms(List<CasperVarDom> casperVarDoms, CspVariableOrdering varOrder, ConstraintGraph graph)
         {
             // Each call builds fresh variable domains and a new ordering from the given graph.
             try
             {
-                LookaheadVariables lookAheadVars = new LookaheadVariables(varOrder, Graph);
+                LookaheadVariables lookAheadVars = new LookaheadVariables(varOrder, graph);
 
                 // setup queue
                 foreach (CasperVarDom casVarDom in casperVarDoms)

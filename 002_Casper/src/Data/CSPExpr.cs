@@ -161,8 +161,8 @@ namespace Casper.Data
 
     public class CSPExprVarBool : CSPExprVar
     {
-        public CSPExprVarBool(int VarID)
-            : base(VarID)
+        public CSPExprVarBool(int varID)
+            : base(varID)
         { }
 
         internal override int ConsistentCheckExpression(Consistent consistentImpl)

@@ -23,7 +23,7 @@ namespace CLab.CSP
         private Hashtable cpVarToVDomainID;
         private CspVariableOrdering variableOrdering;
         private bool initialSearchIsRun = false;
-        #endregion Properties
+        #endregion Fields
 
         #region c'tor
         /// <summary>

@@ -131,7 +131,7 @@ namespace CLab.Parsers
             // the height of this stack equals the expression nesting.
             Stack decisionSideStack = new Stack();
             // Completed expressions for a right side.
-            Stack assignedVarsAssignedToExprStack = new Stack();
+            Stack rightExprStack = new Stack();
 
             // -1 outside any expression. Each left raises it and each right end lowers it, so a
             // balanced rule ends back at -1.
@@ -234,13 +234,13 @@ namespace CLab.Parsers
                                 #endregion
                                 #region Variables
                                 case "varDecl":
-                                    string varDeclNameTmp = (String)varDeclsStack.Pop();
+                                    string varTypeName = (String)varDeclsStack.Pop();
                                     // Every varName collected since the last varDecl gets this
                                     // type. Clear is fine here because Variable keeps only
                                     // strings.
                                     foreach (string variableName in variableNames)
                                     {
-                                        cpObject.AddVariable(new Variable(varDeclNameTmp, variableName));
+                                        cpObject.AddVariable(new Variable(varTypeName, variableName));
                                     }
                                     variableNames.Clear();
                                     nameList = new List<string>();
@@ -270,7 +270,7 @@ namespace CLab.Parsers
                                         if (((string)decisionSideStack.Peek()).Equals("left"))
                                             exprStack.Push(expr);  // next xml tag was left, so it must be the whole expression.
                                         else if (((string)decisionSideStack.Peek()).Equals("right"))
-                                            assignedVarsAssignedToExprStack.Push(expr); // idExpr is the right side of the expression.    
+                                            rightExprStack.Push(expr); // idExpr is the right side of the expression.    
                                         else
                                             throw new ClabInvalidExpressionException(1, xmlText);
                                         #region comment about stuff
@@ -305,9 +305,9 @@ namespace CLab.Parsers
                                     {
                                         // this call completes a sub-expression on the left or right side.
                                         if (((String)decisionSideStack.Peek()).Equals("left") & indentDepth > 0)
-                                            exprStack.Push(new ExpressionBinary((Expression)exprStack.Pop(), (Common.ExprType)operationsStack.Pop(), (Expression)assignedVarsAssignedToExprStack.Pop()));
+                                            exprStack.Push(new ExpressionBinary((Expression)exprStack.Pop(), (Common.ExprType)operationsStack.Pop(), (Expression)rightExprStack.Pop()));
                                         else if (((String)decisionSideStack.Peek()).Equals("right") & indentDepth > 0)
-                                            assignedVarsAssignedToExprStack.Push(new ExpressionBinary((Expression)exprStack.Pop(), (Common.ExprType)operationsStack.Pop(), (Expression)assignedVarsAssignedToExprStack.Pop()));
+                                            rightExprStack.Push(new ExpressionBinary((Expression)exprStack.Pop(), (Common.ExprType)operationsStack.Pop(), (Expression)rightExprStack.Pop()));
                                         else
                                             throw new ClabInvalidExpressionException(3, "");
                                     }
@@ -316,9 +316,9 @@ namespace CLab.Parsers
 
                                 case "neg":
                                 case "not":
-                                    Common.ExprType metype = Common.ExprType.et_neg;
+                                    Common.ExprType notNegType = Common.ExprType.et_neg;
                                     if (!endTag.Equals("neg"))
-                                        metype = Common.ExprType.et_not;
+                                        notNegType = Common.ExprType.et_not;
                                     // Inside a side, the operator wraps the top of that side's
                                     // stack. Outside any side, a pending right side means the
                                     // top-level binary is built first and then wrapped, so a not
@@ -327,16 +327,16 @@ namespace CLab.Parsers
                                     {
                                         // This must be the right or left side-expr of a sub-tree/expression.
                                         if (((String)decisionSideStack.Peek()).Equals("left"))
-                                            exprStack.Push(new ExpressionNotNeg(metype, (Expression)exprStack.Pop()));
+                                            exprStack.Push(new ExpressionNotNeg(notNegType, (Expression)exprStack.Pop()));
                                         else if (((String)decisionSideStack.Peek()).Equals("right"))
-                                            assignedVarsAssignedToExprStack.Push(new ExpressionNotNeg(metype, (Expression)assignedVarsAssignedToExprStack.Pop()));
+                                            rightExprStack.Push(new ExpressionNotNeg(notNegType, (Expression)rightExprStack.Pop()));
                                     }
                                     else
                                     {
-                                        if (assignedVarsAssignedToExprStack.Count > 0)
-                                            exprStack.Push(new ExpressionNotNeg(metype, new ExpressionBinary((Expression)exprStack.Pop(), (Common.ExprType)operationsStack.Pop(), (Expression)assignedVarsAssignedToExprStack.Pop())));
+                                        if (rightExprStack.Count > 0)
+                                            exprStack.Push(new ExpressionNotNeg(notNegType, new ExpressionBinary((Expression)exprStack.Pop(), (Common.ExprType)operationsStack.Pop(), (Expression)rightExprStack.Pop())));
                                         else
-                                            exprStack.Push(new ExpressionNotNeg(metype, (Expression)exprStack.Pop()));
+                                            exprStack.Push(new ExpressionNotNeg(notNegType, (Expression)exprStack.Pop()));
                                     }
                                     break;
                                 #endregion Expression
@@ -350,8 +350,8 @@ namespace CLab.Parsers
                                         throw new ClabInvalidExpressionException(4, indentDepth);
                                     // A pending right side means the rule is a top-level binary;
                                     // otherwise the rule is the single expression on exprStack.
-                                    if (assignedVarsAssignedToExprStack.Count > 0)
-                                        cpObject.AddRule(new ExpressionBinary((Expression)exprStack.Pop(), (Common.ExprType)operationsStack.Pop(), (Expression)assignedVarsAssignedToExprStack.Pop()));
+                                    if (rightExprStack.Count > 0)
+                                        cpObject.AddRule(new ExpressionBinary((Expression)exprStack.Pop(), (Common.ExprType)operationsStack.Pop(), (Expression)rightExprStack.Pop()));
                                     else
                                         cpObject.AddRule((Expression)exprStack.Pop());
                                     break;
