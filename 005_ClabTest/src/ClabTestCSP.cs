@@ -92,8 +92,7 @@ namespace ClabTest {
 				
 				System.Console.WriteLine("\n\nValid domains after computation:");
 				for(int i=0; i<resultat.ValidDoms.Count; i++) {
-					// The cast is needed because ValidDoms items are typed as object here.
-					ValidDomain vd = (ValidDomain) resultat.ValidDoms[i];
+					ValidDomain vd = resultat.ValidDoms[i];
 					System.Console.Write("\n"+vd.VarName+":");
 					for(int j=0; j<vd.Domains.Count; j++) {
 						System.Console.Write(" "+vd.Domains[j]);
@@ -107,7 +106,7 @@ namespace ClabTest {
 				// fixed to A4 for this call only; the domains printed earlier are not changed.
 				resultat = myClab.GetValidDomainsExtraRule("Papersize", "A4");
 				for(int i=0; i<resultat.ValidDoms.Count; i++) {
-					ValidDomain vd = (ValidDomain) resultat.ValidDoms[i];
+					ValidDomain vd = resultat.ValidDoms[i];
 					System.Console.Write("\n"+vd.VarName+":");
 					for(int j=0; j<vd.Domains.Count; j++) {
 						System.Console.Write(" "+vd.Domains[j]);

@@ -66,8 +66,7 @@ namespace Casper.Algorithm
             {
                 // The static order returns the position itself as a VarID, so VarIDs then have to
                 // be 0..Count-1; any other id gives null here.
-                LookAheadVarDom varToReturn = (LookAheadVarDom)varDoms[varOrder.GetNextVar(numberInQueue)];
-                return varToReturn;
+                return (LookAheadVarDom)varDoms[varOrder.GetNextVar(numberInQueue)];
             }
             else
                 return null;

@@ -43,7 +43,7 @@ namespace Casper.Data
 
                 try
                 {
-                    AdjacencyList adjacentNodes = (AdjacencyList)cGraph[(int)keys.Current];
+                    AdjacencyList adjacentNodes = (AdjacencyList)cGraph[keys.Current];
 
                     if (adjacentNodes == null)
                     {

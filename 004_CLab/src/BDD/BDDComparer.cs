@@ -18,18 +18,15 @@ namespace CLab.BDD
 
         int IComparer<Bdd>.Compare(Bdd x, Bdd y)
         {
-            Bdd b1 = x;
-            Bdd b2 = y;
-
-            if (b1.Equals(null) & b2.Equals(null))
+            if (x.Equals(null) & y.Equals(null))
                 return 0;
-            else if (b1.Equals(null) & !b2.Equals(null))
+            else if (x.Equals(null) & !y.Equals(null))
                 return -1;
-            else if (!b1.Equals(null) & b2.Equals(null))
+            else if (!x.Equals(null) & y.Equals(null))
                 return 1;
             else
             {
-                return Bdd.NodeCount(b1).CompareTo(Bdd.NodeCount(b2));
+                return Bdd.NodeCount(x).CompareTo(Bdd.NodeCount(y));
             }
         }
     }

@@ -155,8 +155,7 @@ public class CSPExpressionBuilder
 				Casper.Data.CSPExpr cspExpr = rules[i].RunCSPBuildExpr(this);
 				// Adds an adjacency between the variables of this rule.
 				ConstraintGraph.UpdateAdjacencyList(variableSet);
-				CSPExprWrapper wppr = new CSPExprWrapper(cspExpr, variableSet);
-				cspExpressions.AddWrappedExpr(wppr);
+				cspExpressions.AddWrappedExpr(new CSPExprWrapper(cspExpr, variableSet));
 			}
 			catch (ClabInternalErrorException)
 			{
@@ -187,8 +186,7 @@ public class CSPExpressionBuilder
 			Casper.Data.CSPExpr cspExpr = expr.RunCSPBuildExpr(this);
 			// An extra rule also updates the shared constraint graph.
 			ConstraintGraph.UpdateAdjacencyList(variableSet);
-			CSPExprWrapper ret = new CSPExprWrapper(cspExpr, variableSet);
-			return ret;
+			return new CSPExprWrapper(cspExpr, variableSet);
 		}
 		catch (ClabInternalErrorException)
 		{

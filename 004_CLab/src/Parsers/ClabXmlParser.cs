@@ -190,7 +190,7 @@ namespace CLab.Parsers
                             else if (xmlTag.Equals("right"))
                             {
                                 // xmlTag is right, so parse right side of expression
-                                string previousSide = (string)decisionSideStack.Pop();
+                                decisionSideStack.Pop();
                                 // A right replaces the entry of its matching left, so one slot
                                 // covers the whole left-operator-right group.
                                 decisionSideStack.Push("right");
@@ -298,7 +298,7 @@ namespace CLab.Parsers
                                 // that side's stack. Depth must then be above 0, otherwise code 3.
                                 case "right":
                                     // expression is complete, decrement depth-variable
-                                    string removedWasRight = (String)decisionSideStack.Pop();
+                                    decisionSideStack.Pop();
                                     // compose decision & variable stack to a legal expression.
 
                                     if (decisionSideStack.Count > 0)

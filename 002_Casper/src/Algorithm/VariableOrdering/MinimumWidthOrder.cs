@@ -73,12 +73,12 @@ namespace Casper.Algorithm.VariableOrdering
                 while (e.MoveNext())
                 {
                     // Nodes already removed in earlier passes are skipped.
-                    if (!cGraphLocal.CGraph.Contains((int)e.Current))
+                    if (!cGraphLocal.CGraph.Contains(e.Current))
                         continue;
 
 
                     AdjacencyList tempAdjList =
-                        (AdjacencyList)cGraphLocal.CGraph[(int)e.Current];
+                        (AdjacencyList)cGraphLocal.CGraph[e.Current];
 
                     List<int> bin =
                       (List<int>)sortBin[tempAdjList.VariableWidth];
@@ -126,7 +126,7 @@ namespace Casper.Algorithm.VariableOrdering
                 while (eKeyList.MoveNext())
                 {
                     List<int> matrixBin =
-                        (List<int>)sortedAdjacencyList[(int)eKeyList.Current];
+                        (List<int>)sortedAdjacencyList[eKeyList.Current];
 
                     matrixBin.Sort();
 
@@ -178,7 +178,7 @@ namespace Casper.Algorithm.VariableOrdering
 
             while (e.MoveNext())
             {
-                AdjacencyList adjList = (AdjacencyList)cGraphLocal.CGraph[(int)(e.Current)];
+                AdjacencyList adjList = (AdjacencyList)cGraphLocal.CGraph[e.Current];
                 adjList.Variables.Remove(node);
                 // Width is kept equal to the neighbour count after each removal.
                 adjList.VariableWidth = adjList.Variables.Count;

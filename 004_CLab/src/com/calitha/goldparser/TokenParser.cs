@@ -113,8 +113,7 @@ namespace com.calitha.goldparser
             holdForNegation = false;
             if (token != null)
             {
-                object obj = CreateObject(token);
-
+                CreateObject(token);
             }
         }
 
@@ -220,9 +219,8 @@ namespace com.calitha.goldparser
                     
                     // Top level: wraps each declaration in a type, variable or rule element
                     // according to its rule id; any other child rule is rejected.
-                    foreach (com.calitha.goldparser.Token t in token.Tokens)
+                    foreach (com.calitha.goldparser.Token tmp in token.Tokens)
                     {
-                        com.calitha.goldparser.Token tmp = (com.calitha.goldparser.Token)t;
                         if (tmp is com.calitha.goldparser.TerminalToken)
                         {
                             CreateObjectFromTerminal((com.calitha.goldparser.TerminalToken)tmp);
@@ -233,19 +231,19 @@ namespace com.calitha.goldparser
                             if (ntt.Rule.Id == 2 | ntt.Rule.Id == 3)
                             {
                                 xWriter.WriteStartElement("type");
-                                CreateObjectFromNonterminal((com.calitha.goldparser.NonterminalToken)ntt);
+                                CreateObjectFromNonterminal(ntt);
                                 xWriter.WriteEndElement();
                             }
                             else if (ntt.Rule.Id == 6 | ntt.Rule.Id == 7)
                             {
                                 xWriter.WriteStartElement("variable");
-                                CreateObjectFromNonterminal((com.calitha.goldparser.NonterminalToken)ntt);
+                                CreateObjectFromNonterminal(ntt);
                                 xWriter.WriteEndElement();
                             }
                             else if (ntt.Rule.Id == 13 | ntt.Rule.Id == 14)
                             {
                                 xWriter.WriteStartElement("rule");
-                                CreateObjectFromNonterminal((com.calitha.goldparser.NonterminalToken)ntt);
+                                CreateObjectFromNonterminal(ntt);
                                 xWriter.WriteEndElement();
                             }
                             else
@@ -789,8 +787,7 @@ namespace com.calitha.goldparser
                             {
                                 // Negates an integer literal, e.g. 7 becomes -7. A non-integer
                                 // operand falls through to return null.
-                                int num = (int)obj * -1;
-                                return num;
+                                return (int)obj * -1;
                             }
                         }
                     }
