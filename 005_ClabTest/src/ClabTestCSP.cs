@@ -20,8 +20,6 @@ namespace ClabTest {
 			// program runs from another working directory.
 			string file = "../../../configuration_files/printerExample.xml";
 			
-			CLabTextParser p = new CLabTextParser();
-			
 			System.Console.WriteLine("Starting Clab#...");
 			
 			try {
