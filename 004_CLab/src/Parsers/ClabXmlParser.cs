@@ -158,8 +158,6 @@ namespace CLab.Parsers
                             if (reader.HasAttributes)
                             {
                                 // Decisions are done in the attributes of the tag
-                                bool tempRange=false;
-                                // Attributes come in document order.
                                 for (int i = 0; i < reader.AttributeCount; i++)
                                 {
                                     reader.MoveToAttribute(i);
@@ -167,10 +165,8 @@ namespace CLab.Parsers
                                         typeNamesStack.Push(reader.Value);
                                     else if (xmlTag.Equals("varDecl"))
                                         varDeclsStack.Push(reader.Value);
-                                    else if (xmlTag.Equals("range"))
-                                        tempRange = true;
                                 }
-                                if (tempRange)
+                                if (xmlTag.Equals("range"))
                                 {
                                     // Bounds are read by name, so either attribute order works.
                                     // The type name comes off typeNamesStack here, which leaves
